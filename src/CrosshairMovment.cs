@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Copies this transform's local position to OriginTransform, clamped to fixed bounds.
+/// </summary>
+public class CrosshairMovment : MonoBehaviour
+{	
+	float movementy ;
+	float movementx ;
+	public Transform OriginTransform;
+
+	public float RotationSpeed = 5f;
+
+	public void Update()
+	{
+		// Both offsets are zero, so the position is only clamped.
+		float val_y = 0 ;
+		float val_x = 0 ;
+		
+		movementy = transform.localPosition.y + val_y;
+		movementx = transform.localPosition.x + val_x; 
+		
+		movementx = Mathf.Clamp(movementx,-467.99f,993)   ;
+		movementy = Mathf.Clamp(movementy,-82.9938f,700)  ;
+		OriginTransform.transform.localPosition = new Vector3( movementx,movementy,transform.localPosition.z);		
+	}
+}
