@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class MyButton : MonoBehaviour
+public class MyButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
 
     private bool state = false;

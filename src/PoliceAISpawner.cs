@@ -45,10 +45,14 @@ public class PoliceAISpawner : MonoBehaviour {
 		}
 
 		// Stops spawning once count reaches SpawnCount; officers decrement count when they die,
-		// which lets spawning resume.
+		// which lets spawning resume in multi mode.
 		if (count >= SpawnCount)
 		{
 			CanCount = false;
+		}
+		else if (!SpawnSingle)
+		{
+			CanCount = true;
 		}
 
 		if (CanCount && time > SpawnDelay)

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A dragon the AI can shoot at.
+/// </summary>
+public class DragonController : MonoBehaviour {
+
+	public bool dead;
+}
