@@ -64,13 +64,13 @@ public class Level
         return go;
     }
 
-    /// <summary>A car body on the car layer: kinematic rigidbody and a box collider.</summary>
-    public static GameObject Car(string name, string tag, Vector3 position, GameObject prefabOf = null)
+    /// <summary>A car body on the car layer: a rigidbody (kinematic when an agent drives it) and a box collider.</summary>
+    public static GameObject Car(string name, string tag, Vector3 position, GameObject prefabOf = null, bool driven = false)
     {
         GameObject car = prefabOf ?? Make(name, null, position);
         car.tag = tag;
         car.layer = CarLayer;
-        Add<Rigidbody>(car, b => b.isKinematic = true);
+        Add<Rigidbody>(car, b => b.isKinematic = driven);
         Add<BoxCollider>(car, c => { c.center = new Vector3(0, 0.75f, 0); c.size = new Vector3(2, 1.5f, 4); });
         Add<DamageManager>(car);
         return car;
@@ -187,7 +187,7 @@ public class Level
         });
         officerAI.navAgent = officer.GetComponent<NavMeshAgent>();
 
-        GameObject policeCar = Car("PoliceCar", "PoliceCar", default, Prefab("PoliceCar"));
+        GameObject policeCar = Car("PoliceCar", "PoliceCar", default, Prefab("PoliceCar"), true);
         Add<PoliceCar>(policeCar, p =>
         {
             p.navAgent = Add<NavMeshAgent>(policeCar, a => { a.speed = 10; a.stoppingDistance = 6; });
@@ -203,7 +203,7 @@ public class Level
         });
 
         // Enemy: a car that turns into a gun-carrying robot near the target.
-        GameObject enemy = Car("EnemyCar", "EnemyCar", default, Prefab("EnemyCar"));
+        GameObject enemy = Car("EnemyCar", "EnemyCar", default, Prefab("EnemyCar"), true);
         RobotAI robotAI = Add<RobotAI>(enemy);
         GameObject carForm = Make("CarForm", enemy);
         GameObject robotForm = Make("RobotForm", enemy, default, false);

@@ -16,7 +16,8 @@ namespace UnityEngine
 
         /// <summary>Unity's fake null: a destroyed object equals null.</summary>
         static bool Dead(Object o) => ReferenceEquals(o, null) || o.destroyed;
-        public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b);
+        public static bool operator ==(Object a, Object b) =>
+            ReferenceEquals(b, null) ? Dead(a) : ReferenceEquals(a, null) ? Dead(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !Dead(o);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;

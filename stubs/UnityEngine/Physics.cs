@@ -128,7 +128,9 @@ namespace UnityEngine
             {
                 foreach (Collider other in all)
                 {
-                    if (other == trigger || (other.isTrigger && now.Contains((other, trigger)))) continue;
+                    // A collider switched off by an earlier contact's handler meets nothing more.
+                    if (!trigger.enabled) break;
+                    if (!other.enabled || other == trigger || (other.isTrigger && now.Contains((other, trigger)))) continue;
                     Rigidbody body = trigger.attachedRigidbody;
                     if (body != null && body == other.attachedRigidbody) continue;
                     if (!trigger.bounds.Intersects(other.bounds)) continue;
