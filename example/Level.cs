@@ -24,7 +24,7 @@ public class Level
     public PoliceAISpawner Police;
     public TransformableAISpawner Enemies;
     public PathContainor Civilians;
-    public GameObject TrafficCar;
+    public GameObject TrafficCar, Bullet;
 
     /// <summary>Sets the build list and builds a level whenever a level scene loads.</summary>
     public static void Install()
@@ -87,7 +87,7 @@ public class Level
 
     Level()
     {
-        GameObject bullet = Prefab("Bullet");
+        Bullet = Prefab("Bullet");
 
         CameraRig = Make("CameraRig");
         FreeLookCam cam = Add<FreeLookCam>(CameraRig);
@@ -170,7 +170,7 @@ public class Level
         officerAnim.Play("GettingOutOfVehicle", 0);
         officerAnim.Play("rifle idle", 1);
         Add<Rigidbody>(officer, b => b.isKinematic = true);
-        GameObject officerGun = Gun(officer, bullet, true);
+        GameObject officerGun = Gun(officer, Bullet, true);
         PoliceManAI officerAI = Add<PoliceManAI>(officer, p =>
         {
             p.enabled = false; p.ThisAnim = officerAnim; p.TargetDistance = 5;
@@ -207,7 +207,7 @@ public class Level
         RobotAI robotAI = Add<RobotAI>(enemy);
         GameObject carForm = Make("CarForm", enemy);
         GameObject robotForm = Make("RobotForm", enemy, default, false);
-        GameObject enemyGun = Gun(robotForm, bullet, false);
+        GameObject enemyGun = Gun(robotForm, Bullet, false);
         robotAI.Properties = new NavAgentProperty[0];
         robotAI.navAgent = Add<NavMeshAgent>(enemy, a => { a.speed = 8; a.stoppingDistance = 10; });
         robotAI.TargetDistance = 15;

@@ -21,6 +21,12 @@ public abstract class LevelTest
         Engine.Run(0.6f);
         level.Manager.StartGame();
     }
+
+    protected static void StepUntil(System.Func<bool> done)
+    {
+        for (int i = 0; i < 2000 && !done(); i++) Engine.Step();
+        Assert.True(done());
+    }
 }
 
 public class LevelFlowTests : LevelTest
