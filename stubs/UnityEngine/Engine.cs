@@ -48,12 +48,14 @@ namespace UnityEngine
                 Sync();
                 foreach (Behaviour b in Live().Where(b => !b.started))
                 {
+                    if (!b.live) continue;
                     b.started = true;
                     if (Send(b, "Start") is IEnumerator routine) ((MonoBehaviour)b).StartCoroutine(routine);
                 }
-                Physics.DetectTriggers();
+                // No physics step runs while time stands still.
+                if (Time.deltaTime > 0) Physics.DetectTriggers();
                 SendAll("Update");
-                foreach (Invocation call in invokes.Where(c => c.at <= Time.time).OrderBy(c => c.at).ToList())
+                foreach (Invocation call in invokes.Where(c => Due(c.at)).OrderBy(c => c.at).ToList())
                 {
                     invokes.Remove(call);
                     if (call.target) Call(FindMethod(call.target.GetType(), call.method), call.target);
@@ -61,13 +63,13 @@ namespace UnityEngine
                 foreach (Coroutine routine in coroutines.ToList())
                 {
                     if (!routine.owner || !routine.owner.gameObject.activeInHierarchy) routine.done = true;
-                    else if (routine.yieldFrame < Time.frameCount && routine.resumeAt <= Time.time) routine.Step();
+                    else if (routine.yieldFrame < Time.frameCount && Due(routine.resumeAt)) routine.Step();
                 }
                 coroutines.RemoveAll(c => c.done);
                 foreach (AI.NavMeshAgent agent in Live().OfType<AI.NavMeshAgent>()) agent.Move();
                 foreach (Animator animator in Live().OfType<Animator>()) animator.Advance();
                 SendAll("LateUpdate");
-                foreach ((Object target, float at) in destroys.Where(d => d.at <= Time.time).ToList())
+                foreach ((Object target, float at) in destroys.Where(d => Due(d.at)).ToList())
                 {
                     destroys.Remove((target, at));
                     DestroyNow(target);
@@ -77,9 +79,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Game time is a sum of float steps: a timer is due within a small tolerance of it.</summary>
+        static bool Due(float at) => at <= Time.time + 1e-4f;
+
         /// <summary>Forgets every object, timer, setting and log, as a fresh start of the player.</summary>
         public static void Reset()
         {
+            inFrame = false;
             objects.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear(); Log.Clear();
             Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;

@@ -65,7 +65,7 @@ namespace UnityEngine
             {
                 float m12 = 2 * (y * z - w * x);
                 double ex, ey, ez;
-                if (Math.Abs(m12) < 0.99999f)
+                if (Math.Abs(m12) < 0.9999995f)
                 {
                     ex = Math.Asin(-m12);
                     ey = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
@@ -81,7 +81,11 @@ namespace UnityEngine
             }
         }
 
-        static float Degrees(double radians) => Mathf.Repeat((float)(radians * 180 / Math.PI), 360);
+        static float Degrees(double radians)
+        {
+            float degrees = Mathf.Repeat((float)(radians * 180 / Math.PI), 360);
+            return degrees >= 360 ? 0 : degrees;
+        }
 
         /// <summary>The rotation whose forward is the given direction, with world up kept up.</summary>
         public static Quaternion LookRotation(Vector3 forward)

@@ -31,7 +31,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0) => Engine.ScheduleDestroy(obj, t);
 
         public static T FindObjectOfType<T>() where T : Object =>
-            Engine.SceneObjects().SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+            Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
@@ -105,10 +105,12 @@ namespace UnityEngine
         /// <summary>Calls the named method on every MonoBehaviour of this object (animation events come this way).</summary>
         public void SendMessage(string methodName, object value = null)
         {
+            if (!activeInHierarchy) return;
             foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
             {
-                MethodInfo method = Engine.FindMethod(behaviour.GetType(), methodName);
-                if (method != null) method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { value });
+                MethodInfo method = behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (value == null ? 0 : 1));
+                method?.Invoke(behaviour, value == null ? null : new[] { value });
             }
         }
     }
@@ -195,7 +197,7 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map.ToList())
             {
-                if (pair.Key is Component from) CopyFields(from, pair.Value, from.GetType(), map);
+                if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, from.GetType(), map);
             }
             copy.transform.position = position ?? source.transform.position;
             copy.transform.rotation = rotation ?? source.transform.rotation;

@@ -91,8 +91,9 @@ namespace UnityEngine
             Engine.SceneObjects().Where(go => go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
                 .SelectMany(go => go.components.OfType<Collider>()).Where(c => c.enabled).ToList();
 
-        /// <summary>True when the ray meets a collider within maxDistance; colliders holding the origin are not hit.</summary>
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask = ~0)
+        /// <summary>True when the ray meets a collider within maxDistance; colliders holding the origin are not hit.
+        /// By default the Ignore Raycast layer (2) is left out.</summary>
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask = ~(1 << 2))
         {
             Vector3 d = direction.normalized;
             foreach (Collider c in Colliders(layerMask))

@@ -73,6 +73,10 @@ namespace UnityEngine
             return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
         }
 
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
+        /// <summary>Looking at its own position leaves the rotation as it is.</summary>
+        public void LookAt(Vector3 worldPosition)
+        {
+            if ((worldPosition - position).magnitude > 1e-5f) rotation = Quaternion.LookRotation(worldPosition - position);
+        }
     }
 }
