@@ -25,14 +25,19 @@ for (int frame = 0; frame < seconds / Engine.FrameTime; frame++)
     if (level.Police.PoliceManAIs.Count > officers) Say("A police car stopped and an officer gets out");
     cars = level.Police.PoliceCarAIs.Count;
     officers = level.Police.PoliceManAIs.Count;
-    if (level.Manager.TimerParent.activeSelf && frame % 50 == 0) Say("Break in " + level.Manager.TimerTxt.text);
+    if (level.Manager.TimerParent.activeSelf && frame % 50 == 0)
+        Say($"Break countdown {level.Manager.TimerTxt.text} (fill {level.Manager.TimerImg.fillAmount:F2})");
     if (level.Manager.Rate.activeSelf) { Say("Rating prompt shows; tapping Later"); level.Manager.OnLater(); }
-    // The break holds time still; after a second of frames the player closes it.
-    if (level.Manager.CAdd.activeSelf && ++breakFrames == 50)
+    if (level.Manager.CAdd.activeSelf)
     {
-        Say("Commercial break " + PlayerPrefs.GetInt("Break") + " ends; tapping close");
-        level.Manager.closeCAdds();
-        breakFrames = 0;
+        if (breakFrames++ == 0) Say("Commercial break " + PlayerPrefs.GetInt("Break") + " shows, time scale " + Time.timeScale);
+        // The break holds time still; after a second of frames the player closes it.
+        if (breakFrames == 50)
+        {
+            Say("Tapping close");
+            level.Manager.closeCAdds();
+            breakFrames = 0;
+        }
     }
 }
 Say("Done: robot at " + level.Robot.transform.position + ", " + level.Police.PoliceManAIs.Count + " officers on foot");
