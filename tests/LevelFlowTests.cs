@@ -93,13 +93,20 @@ public class BreakTests : LevelTest
         Assert.Contains("MoPub ad shown: interstitial", Engine.Log);
     }
 
-    [Fact]
-    public void RatingPromptOnThirdBreakOpensStoreAndNeverReturns()
+    /// <summary>Plays up to a break that comes after one second, with the given counts stored.</summary>
+    void RunToBreak(int breaks, int seen)
     {
-        PlayerPrefs.SetInt("Break", 3);
+        PlayerPrefs.SetInt("Break", breaks);
+        PlayerPrefs.SetInt("Rate Seen", seen);
         level.Manager.TimeDelay = 1;
         Play();
         Engine.Run(1.1f);
+    }
+
+    [Fact]
+    public void RatingPromptOnThirdBreakOpensStoreAndNeverReturns()
+    {
+        RunToBreak(3, 0);
         Assert.True(level.Manager.Rate.activeSelf);
         Assert.False(level.Manager.CAdd.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("Rate Seen"));
@@ -118,11 +125,7 @@ public class BreakTests : LevelTest
     [InlineData(4, 0, false)] // not a rating break
     public void RatingPromptOnlyOnBreaksThreeAndEightWhileSeenUnderThree(int breaks, int seen, bool prompt)
     {
-        PlayerPrefs.SetInt("Break", breaks);
-        PlayerPrefs.SetInt("Rate Seen", seen);
-        level.Manager.TimeDelay = 1;
-        Play();
-        Engine.Run(1.1f);
+        RunToBreak(breaks, seen);
         Assert.Equal(prompt, level.Manager.Rate.activeSelf);
         Assert.Equal(!prompt, level.Manager.CAdd.activeSelf);
         Assert.Equal(breaks + 1, PlayerPrefs.GetInt("Break"));
@@ -131,10 +134,7 @@ public class BreakTests : LevelTest
     [Fact]
     public void LaterClosesRatingAndShowsTheBreak()
     {
-        PlayerPrefs.SetInt("Break", 3);
-        level.Manager.TimeDelay = 1;
-        Play();
-        Engine.Run(1.1f);
+        RunToBreak(3, 0);
         level.Manager.OnLater();
         Assert.False(level.Manager.Rate.activeSelf);
         Assert.True(level.Manager.CAdd.activeSelf);
