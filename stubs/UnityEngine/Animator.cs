@@ -55,13 +55,13 @@ namespace UnityEngine
                 info.normalizedTime += Time.deltaTime;
                 layers[layer] = info;
             }
-            foreach (MonoBehaviour b in gameObject.components.FindAll(c => c is MonoBehaviour))
+            // OnAnimatorMove takes no argument; OnAnimatorIK gets the layer, 0.
+            foreach (string message in new[] { "OnAnimatorMove", "OnAnimatorIK" })
             {
-                if (b.live) Engine.Send(b, "OnAnimatorMove");
-            }
-            foreach (MonoBehaviour b in gameObject.components.FindAll(c => c is MonoBehaviour))
-            {
-                if (b.live) Engine.Send(b, "OnAnimatorIK", 0);
+                foreach (MonoBehaviour b in gameObject.components.FindAll(c => c is MonoBehaviour))
+                {
+                    if (b.live) Engine.Send(b, message, 0);
+                }
             }
         }
     }
