@@ -240,7 +240,7 @@ public class GameManager : MonoBehaviour
         GameDialogs.instance.Dia_Success();
         if (PlayerPrefs.GetInt("LevelOpen") < Application.loadedLevel + 1)
         {
-            PlayerPrefs.SetInt("LevelOpen", Application.loadedLevel);
+            PlayerPrefs.SetInt("LevelOpen", Application.loadedLevel + 1);
         }
     }
     public void OnTapPause()

@@ -36,9 +36,9 @@ public class HandPickUp : MonoBehaviour {
                     Car.transform.parent=null;
                     Car=null;
 
-                    // re_arrange reads Civilianparent, so it is scheduled only when one is
-                    // assigned.
-                    if(Civilianparent !=null){
+                    // re_arrange reads Civilianparent and the civilian's Animator and hoMove, so it
+                    // is scheduled only for a civilian when one is assigned.
+                    if(Civilianparent !=null && Temp.CompareTag("Civilian")){
                         Invoke ("re_arrange",10); 
                     }
                     print("animator 0 ");

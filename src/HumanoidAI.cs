@@ -69,7 +69,7 @@ public class HumanoidAI : MonoBehaviour {
 				
 				if (RoboParent.HumanoidAIAnim.GetCurrentAnimatorStateInfo(1).IsName("rifle idle"))
 				{
-					if (RoboParent.HumanoidAIAnim.GetCurrentAnimatorStateInfo(1).normalizedTime > 0.1f)
+					if (RoboParent.HumanoidAIAnim.GetCurrentAnimatorStateInfo(1).normalizedTime > 0.1f && !RoboParent.dead)
 					{
 						shoot = true;
 					}

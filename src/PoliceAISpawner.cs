@@ -58,13 +58,13 @@ public class PoliceAISpawner : MonoBehaviour {
 		if (CanCount && time > SpawnDelay)
 		{
 			time = 0;
-			SpawnAI ();
+			bool spawned = SpawnAI ();
 			
 			if (SpawnSingle)
 			{
 				CanCount = false;
 			}
-			else
+			else if (spawned)
 			{
 				// Only multi mode counts spawns; single mode relies on LastSpawnedAI instead.
 				count++;
@@ -76,7 +76,7 @@ public class PoliceAISpawner : MonoBehaviour {
 		}
 	}
 	
-	public void SpawnAI()
+	public bool SpawnAI()
 	{
 		// Uses the first spawn point strictly between MinDist and MaxDist; if none fits, nothing
 		// spawns and the timer still resets.
@@ -92,9 +92,10 @@ public class PoliceAISpawner : MonoBehaviour {
 				LastSpawnedAI.GetComponent<PoliceCar>().Target = Target.transform;
 				LastSpawnedAI.GetComponent<PoliceCar>().PAIS = this;
 				PoliceCarAIs.Add(LastSpawnedAI.GetComponent<PoliceCar>());
-				return;
+				return true;
 			}
 		}
+		return false;
 	}
 	
 	public void SwitchTarget(GameObject NewTarget)

@@ -82,7 +82,7 @@ public class PoliceManAI : MonoBehaviour {
 				if (ThisAnim.GetCurrentAnimatorStateInfo(1).IsName("rifle idle"))
 				{
 					// Waits until 10% into the idle state so the aim settles before firing.
-					if (ThisAnim.GetCurrentAnimatorStateInfo(1).normalizedTime > 0.1f)
+					if (ThisAnim.GetCurrentAnimatorStateInfo(1).normalizedTime > 0.1f && !dead)
 					{
 						shoot = true;
 					}
@@ -190,6 +190,7 @@ public class PoliceManAI : MonoBehaviour {
 	public void Die()
 	{
 		shoot = false;
+		dead = true;
 		ThisAnim.SetBool("dead", true);
 		// Gives the death animation 3 seconds before the body turns physical.
 		Invoke("DeadNDisappear", 3f);

@@ -162,6 +162,10 @@ public class UIControlsHandler : MonoBehaviour
             {
                 CarPickBtn.SetActive(true);
             }
+            else
+            {
+                CarPickBtn.SetActive(false);
+            }
         }
         else
         {

@@ -61,7 +61,11 @@ public class PoliceTests : LevelTest
         Assert.Equal(Quaternion.LookRotation(toRobot).eulerAngles.y, officer.transform.eulerAngles.y, 0);
 
         officer.Die();
+        Quaternion facing = officer.transform.rotation;
+        level.Robot.transform.position = new Vector3(20, 0, 0);
+        Engine.Step();
         Assert.False(officer.shoot);
+        Assert.Equal(facing.eulerAngles.y, officer.transform.eulerAngles.y, 3);
         Assert.True(officer.ThisAnim.GetBool("dead"));
         Engine.Run(3.1f);
         Assert.False(officer.GetComponent<Rigidbody>().isKinematic);
@@ -101,6 +105,7 @@ public class PoliceTests : LevelTest
         level.Police.MinDist = 45;
         Engine.Run(5);
         Assert.Empty(level.Police.PoliceCarAIs);
+        Assert.Equal(0, level.Police.count);
     }
 
     [Fact]
@@ -171,7 +176,9 @@ public class EnemyRobotTests : LevelTest
         Assert.Same(level.Vehicle.transform, enemy.Target);
         Assert.Same(level.Vehicle.transform, humanoid.Target);
 
+        level.Enemies.SwitchTarget(level.Robot);
         enemy.Die();
+        Engine.Step();
         Assert.False(humanoid.shoot);
         Assert.True(enemy.HumanoidAIAnim.GetBool("dead"));
         Engine.Run(9.9f);

@@ -175,9 +175,10 @@ public class DialogTests : LevelTest
         Assert.True(level.FailedDialog.activeSelf);
         Assert.False(level.PauseBtn.activeSelf);
 
+        PlayerPrefs.SetInt("LevelOpen", 3);
         level.Manager.OnSuccess();
         Assert.True(level.SuccessDialog.activeSelf);
-        Assert.Equal(3, PlayerPrefs.GetInt("LevelOpen"));
+        Assert.Equal(4, PlayerPrefs.GetInt("LevelOpen"));
     }
 }
 
