@@ -88,7 +88,7 @@ public class PoliceAISpawner : MonoBehaviour {
 			{
 				// Every prefab in RobotAIPrefab needs a PoliceCar component, or the following
 				// lines throw.
-				LastSpawnedAI = (GameObject)Instantiate (RobotAIPrefab[Random.Range(0, RobotAIPrefab.Length)], tran.position, Quaternion.identity);
+				LastSpawnedAI = Instantiate (RobotAIPrefab[Random.Range(0, RobotAIPrefab.Length)], tran.position, Quaternion.identity);
 				LastSpawnedAI.GetComponent<PoliceCar>().Target = Target.transform;
 				LastSpawnedAI.GetComponent<PoliceCar>().PAIS = this;
 				PoliceCarAIs.Add(LastSpawnedAI.GetComponent<PoliceCar>());

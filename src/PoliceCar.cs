@@ -56,7 +56,7 @@ public class PoliceCar : MonoBehaviour {
 				StopThisNonsense = true;
 				CarAnim.SetTrigger("Open");
 				GameObject KickStart;
-				KickStart = (GameObject)Instantiate (PoliceMan, SpawnPoint.position, SpawnPoint.rotation);
+				KickStart = Instantiate (PoliceMan, SpawnPoint.position, SpawnPoint.rotation);
 				KickStart.GetComponent<PoliceManKickStart>().Target = Target;
 				KickStart.GetComponent<PoliceManKickStart>().PolicManAi.PAIS = PAIS;
 				PAIS.PoliceManAIs.Add(KickStart.GetComponent<PoliceManKickStart>().PolicManAi);

@@ -62,7 +62,7 @@ public class TransformableAISpawner : MonoBehaviour {
 			// spawns.
 			if (distance < MaxDist && distance > MinDist)
 			{
-				LastSpawnedAI = (GameObject)Instantiate (RobotAIPrefab, tran.position, Quaternion.identity);
+				LastSpawnedAI = Instantiate (RobotAIPrefab, tran.position, Quaternion.identity);
 				LastSpawnedAI.GetComponent<RobotAI>().Target = Target.transform;
 				return;
 			}
