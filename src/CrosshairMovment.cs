@@ -13,12 +13,8 @@ public class CrosshairMovment : MonoBehaviour
 
 	public void Update()
 	{
-		// Both offsets are zero, so the position is only clamped.
-		float val_y = 0 ;
-		float val_x = 0 ;
-		
-		movementy = transform.localPosition.y + val_y;
-		movementx = transform.localPosition.x + val_x; 
+		movementy = transform.localPosition.y;
+		movementx = transform.localPosition.x; 
 		
 		movementx = Mathf.Clamp(movementx,-467.99f,993)   ;
 		movementy = Mathf.Clamp(movementy,-82.9938f,700)  ;
