@@ -110,8 +110,7 @@ public class HumanoidAI : MonoBehaviour {
 			// Only pitch and yaw follow the target; roll stays from the gun.
 			angles.x = r.eulerAngles.x;
 			angles.y = r.eulerAngles.y;
-			Quaternion c = Quaternion.Euler(angles);
-			GunsLists[CurrentWeapon].transform.rotation = c;
+			GunsLists[CurrentWeapon].transform.rotation = Quaternion.Euler(angles);
 		}
 		else
 		{

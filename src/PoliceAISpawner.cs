@@ -82,8 +82,7 @@ public class PoliceAISpawner : MonoBehaviour {
 		// spawns and the timer still resets.
 		foreach (Transform tran in SpawnPoints)
 		{
-			float distance;
-			distance = Vector3.Distance (tran.position, Target.transform.position);
+			float distance = Vector3.Distance (tran.position, Target.transform.position);
 			if (distance < MaxDist && distance > MinDist)
 			{
 				// Every prefab in RobotAIPrefab needs a PoliceCar component, or the following

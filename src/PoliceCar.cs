@@ -55,8 +55,7 @@ public class PoliceCar : MonoBehaviour {
 			{
 				StopThisNonsense = true;
 				CarAnim.SetTrigger("Open");
-				GameObject KickStart;
-				KickStart = Instantiate (PoliceMan, SpawnPoint.position, SpawnPoint.rotation);
+				GameObject KickStart = Instantiate (PoliceMan, SpawnPoint.position, SpawnPoint.rotation);
 				KickStart.GetComponent<PoliceManKickStart>().Target = Target;
 				KickStart.GetComponent<PoliceManKickStart>().PolicManAi.PAIS = PAIS;
 				PAIS.PoliceManAIs.Add(KickStart.GetComponent<PoliceManKickStart>().PolicManAi);

@@ -126,8 +126,7 @@ public class PoliceManAI : MonoBehaviour {
 			// Only pitch and yaw follow the target; the gun keeps its own roll.
 			angles.x = r.eulerAngles.x;
 			angles.y = r.eulerAngles.y;
-			Quaternion c = Quaternion.Euler(angles);
-			GunsLists[CurrentWeapon].transform.rotation = c;
+			GunsLists[CurrentWeapon].transform.rotation = Quaternion.Euler(angles);
 		}
 		else
 		{
@@ -142,8 +141,7 @@ public class PoliceManAI : MonoBehaviour {
 		angles.y = Quaternion.LookRotation(Target.position - transform.position).eulerAngles.y;
 		// Turns about 6 times the remaining angle per second rather than snapping.
 		angles.y = Mathf.LerpAngle(transform.eulerAngles.y, angles.y, 6 * Time.deltaTime);
-		Quaternion b = Quaternion.Euler(angles);
-		transform.rotation = b;
+		transform.rotation = Quaternion.Euler(angles);
 	}
 
 	public void LaunchWeapon(int index)

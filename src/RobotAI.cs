@@ -113,8 +113,7 @@ public class RobotAI : MonoBehaviour {
 		Vector3 angles = transform.eulerAngles;
 		angles.y = Quaternion.LookRotation(Target.position - transform.position).eulerAngles.y;
 		angles.y = Mathf.LerpAngle(transform.eulerAngles.y, angles.y, 6 * Time.deltaTime);
-		Quaternion b = Quaternion.Euler(angles);
-		transform.rotation = b;
+		transform.rotation = Quaternion.Euler(angles);
 	}
 
 	//externals

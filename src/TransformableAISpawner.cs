@@ -56,8 +56,7 @@ public class TransformableAISpawner : MonoBehaviour {
 	{
 		foreach (Transform tran in SpawnPoints)
 		{
-			float distance;
-			distance = Vector3.Distance (tran.position, Target.transform.position);
+			float distance = Vector3.Distance (tran.position, Target.transform.position);
 			// The first point strictly between MinDist and MaxDist wins; with none, nothing
 			// spawns.
 			if (distance < MaxDist && distance > MinDist)
